@@ -122,15 +122,19 @@ public static class Program
 
     static string Text(object value)
     {
-        if (value is UnityEngine.Object o)
+        if (value == null || value is UnityEngine.Object o && o == null)
         {
-            return o == null ? "null" : o.name;
+            return "null";
+        }
+        if (value is UnityEngine.Object named)
+        {
+            return named.name;
         }
         if (value is IEnumerable list && !(value is string))
         {
             return "[" + string.Join(", ", list.Cast<object>().Select(Text)) + "]";
         }
-        return Convert.ToString(value, CultureInfo.InvariantCulture) ?? "null";
+        return Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 
     static GameObject Make(string name, Transform parent, Vector3 at)

@@ -23,6 +23,11 @@ public class GameController : MonoBehaviour
 
     void Awake()
     {
+        // A Shop opened again brings a new controller with an empty army, and the old one goes.
+        if (instance != null)
+        {
+            Destroy(instance.gameObject);
+        }
         instance = this;
         DontDestroyOnLoad(gameObject);
     }
