@@ -211,6 +211,7 @@ public class JobTests
         wall.AddComponent<Collider>().size = new Vector3(100, 10, 1);
         Do("wait 30");
         Assert.Equal(100, Health("Player").health);
+        Assert.Equal("False", Show("Enemy1.Bot.isVisible"));
         UnityEngine.Object.Destroy(wall);
         Do("wait 10");
         Assert.InRange(Health("Player").health, -100, 90);
