@@ -97,7 +97,10 @@ namespace UnityEngine
         internal static void Born(GameObject go)
         {
             objects.Add(go);
-            born.Add(go);
+            if (building)
+            {
+                born.Add(go);
+            }
         }
 
         public static void Frame()

@@ -17,13 +17,14 @@ namespace UnityEngine.AI
 
         void Update()
         {
+            if (!hasPath)
+            {
+                return;
+            }
             Vector3 at = transform.position;
             Vector3 way = new Vector3(destination.x - at.x, 0, destination.z - at.z);
             float step = speed * Time.deltaTime;
-            if (hasPath)
-            {
-                transform.position = way.magnitude <= step ? at + way : at + way.normalized * step;
-            }
+            transform.position = way.magnitude <= step ? at + way : at + way.normalized * step;
         }
     }
 }
