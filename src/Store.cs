@@ -30,8 +30,8 @@ public class Store : MonoBehaviour
     void Start()
     {
         // The default of −1000 puts the first run well past the 60 s cooldown, so the reward
-        // starts out available.
-        timeRewClicked = PlayerPrefs.GetFloat("timeR", -1000);
+        // starts out available. A time saved later in an earlier app session counts from now.
+        timeRewClicked = Math.Min(PlayerPrefs.GetFloat("timeR", -1000), Time.time);
         // Range with int bounds excludes the maximum, so this is a 1-in-3 chance.
         if (UnityEngine.Random.Range(0, 3) == 1)
         {

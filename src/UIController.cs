@@ -74,7 +74,8 @@ public class UIController : MonoBehaviour
         GameController.Instance.playerArmy.RemoveRange(0, GameController.Instance.playerArmy.Count);
 
         GameController.Instance.moneyInBattle = 0;
-        
+        // Pause sets timeScale to 0, so it is restored here.
+        Time.timeScale = 1;
         SceneManager.LoadScene("Game");
     }
 

@@ -119,6 +119,9 @@ public class JobTests
         Do("wait 60");
         Assert.Equal("+100", Show("RewardText.Text.text"));
         Assert.Equal("True", Show("Reward.Button.interactable"));
+        PlayerPrefs.SetFloat("timeR", 1000);
+        Do("call MenuController.LoadSceneName Shop", "wait 1");
+        Assert.Matches("^wait 5[89]s$", Show("RewardText.Text.text"));
     }
 
     [Fact]
@@ -267,7 +270,8 @@ public class JobTests
         Do("call UIController.Resume", "wait 1");
         Assert.InRange(Time.time - before, 1, 1.05f);
         Health("Enemy1").TakeDamage(60);
-        Do("call UIController.Restart");
+        Do("call UIController.Pause", "call UIController.Restart");
+        Assert.Equal(1, Time.timeScale);
         Assert.Equal("[Ally1]", Show("GameController.playerArmy"));
         Assert.Equal("[Enemy1, Enemy2, Enemy3]", Show("GameController.botArmy"));
         Assert.Equal(0, GameController.Instance.moneyInBattle);
