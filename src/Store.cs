@@ -49,9 +49,9 @@ public class Store : MonoBehaviour
         moneyTxt.text = money.ToString();
     }
     
-    public void AddList(int _type)
+    public void AddList(int type)
     {
-        switch (_type)
+        switch (type)
         {
             // Prices: type 0 costs 100, type 1 costs 250, type 2 costs 500.
             case 0:
@@ -70,9 +70,9 @@ public class Store : MonoBehaviour
             if (armyList.Count < 5)
             {
                 money -= cost;
-                armyList.Add(_type);
+                armyList.Add(type);
                 costList.Add(cost);
-                GameController.Instance.typeBot.Add(_type);
+                GameController.Instance.typeBot.Add(type);
                 UpdateGUI();
             }
         }
@@ -98,9 +98,9 @@ public class Store : MonoBehaviour
                 {
                     rewBtn.interactable = false;
                 }
-                // Counts down from 60, matching timeRewDelay. Clicked at 100 s and now at 130 s,
+                // Counts down from timeRewDelay. Clicked at 100 s and now at 130 s,
                 // this shows "wait 30s".
-                rewSeconds.text = "wait " + ((int) (timeRewClicked + 60 - Time.time)).ToString() + "s";
+                rewSeconds.text = "wait " + ((int) (timeRewClicked + timeRewDelay - Time.time)).ToString() + "s";
             }
         }
     }
