@@ -50,15 +50,15 @@ public class Bot : MonoBehaviour
 
     void PlayerBehavior()
     {
-        // isStarting turns true only at the end of ResetDelayCor, so allies neither aim nor fire
+        // isStarted turns true only at the end of ResetDelayCor, so allies neither aim nor fire
         // during the opening drive.
-        if (isStarting)
+        if (isStarted)
         {
             FindNearEnemy();
 
-            if (_targetEnemy != null)
+            if (targetEnemy != null)
             {
-                UpdateGun(turret, gun, _targetEnemy);
+                UpdateGun(turret, gun, targetEnemy);
                 if (isReadyShoot)
                 {
                     ShootInEnemy();
@@ -77,7 +77,7 @@ public class Bot : MonoBehaviour
         {
             delay = 4;
             float distance = 999;
-            isChecked = false;
+            isTargetArmy = false;
             for (int i = 0; i < GameController.Instance.botArmy.Count; i++)
             {
                 if (GameController.Instance.botArmy[i] != null)
@@ -88,12 +88,12 @@ public class Bot : MonoBehaviour
                     {
                         distance = curDistance;
                         idCurBot = i;
-                        isChecked = true;
+                        isTargetArmy = true;
                     }
                 }
             }
 
-            if (isChecked)
+            if (isTargetArmy)
             {
                 agent.SetDestination(GameController.Instance.botArmy[idCurBot].transform.position +
                                      new Vector3(UnityEngine.Random.Range(-20f, 20f), 0,
@@ -101,13 +101,13 @@ public class Bot : MonoBehaviour
             }
 
             // If no live enemy is found, the target becomes null and the turret stops tracking.
-            if (isChecked)
+            if (isTargetArmy)
             {
-                _targetEnemy = GameController.Instance.botArmy[idCurBot].transform;
+                targetEnemy = GameController.Instance.botArmy[idCurBot].transform;
             }
             else
             {
-                _targetEnemy = null;
+                targetEnemy = null;
             }
         }
         else
@@ -150,20 +150,20 @@ public class Bot : MonoBehaviour
 
     void EnemyBehavior()
     {
-        // delay only counts down while isStarting is set. The first enemy scan therefore comes
+        // delay only counts down while isStarted is set. The first enemy scan therefore comes
         // another 7–10 s after start-up ends.
         if (delay <= 0)
         {
             delay = 4;
             CheckPlayer();
         }
-        else if (isStarting)
+        else if (isStarted)
         {
             delay -= Time.deltaTime;
 
-            // isChecked means an army tank is the target and isPlayer means the player's tank is.
+            // isTargetArmy means an army tank is the target and isTargetPlayer means the player's tank is.
             // With neither set, the enemy holds its aim.
-            if (isChecked)
+            if (isTargetArmy)
             {
                 if (GameController.Instance.playerArmy[idCurBot] != null)
                 {
@@ -190,7 +190,7 @@ public class Bot : MonoBehaviour
                     }
                 }
             }
-            else if (isPlayer)
+            else if (isTargetPlayer)
             {
                 Vector3 tarPosition = new Vector3(PlayerTank.Instance.gameObject.transform.position.x,
                     this.turret.transform.position.y,
@@ -219,7 +219,7 @@ public class Bot : MonoBehaviour
     void CheckEnemy()
     {
         float distance = 999;
-        isChecked = false;
+        isTargetArmy = false;
         for (int i = 0; i < GameController.Instance.botArmy.Count; i++)
         {
             if (GameController.Instance.botArmy[i] != null)
@@ -230,12 +230,12 @@ public class Bot : MonoBehaviour
                 {
                     distance = curDistance;
                     idCurBot = i;
-                    isChecked = true;
+                    isTargetArmy = true;
                 }
             }
         }
 
-        if (isChecked)
+        if (isTargetArmy)
         {
             agent.SetDestination(GameController.Instance.botArmy[idCurBot].transform.position +
                                  new Vector3(UnityEngine.Random.Range(-20f, 20f), 0,
@@ -246,9 +246,9 @@ public class Bot : MonoBehaviour
     void CheckPlayer()
     {
         // Both flags are cleared on every scan. At most one of them ends up set.
-        isPlayer = false;
+        isTargetPlayer = false;
         float distance = 999;
-        isChecked = false;
+        isTargetArmy = false;
         for (int i = 0; i < GameController.Instance.playerArmy.Count; i++)
         {
             if (GameController.Instance.playerArmy[i] != null)
@@ -259,28 +259,28 @@ public class Bot : MonoBehaviour
                 {
                     distance = curDistance;
                     idCurBot = i;
-                    isChecked = true;
+                    isTargetArmy = true;
                 }
             }
         }
 
         // The player's tank replaces the army target only while alive and strictly nearer. In that
-        // case isChecked is cleared, so only one destination gets set.
+        // case isTargetArmy is cleared, so only one destination gets set.
         if (!ArmyHealth.Instance.playerIsDeath)
         {
             float curDistance =
                 Vector3.Distance(transform.position, PlayerTank.Instance.gameObject.transform.position);
             if (curDistance < distance)
             {
-                isChecked = false;
-                isPlayer = true;
+                isTargetArmy = false;
+                isTargetPlayer = true;
                 agent.SetDestination(PlayerTank.Instance.gameObject.transform.position +
                                      new Vector3(UnityEngine.Random.Range(-20f, 20f), 0,
                                          UnityEngine.Random.Range(-20f, 20f)));
             }
         }
         
-        if (isChecked)
+        if (isTargetArmy)
         {
             agent.SetDestination(GameController.Instance.playerArmy[idCurBot].transform.position +
                                  new Vector3(UnityEngine.Random.Range(-20f, 20f), 0,
@@ -373,7 +373,7 @@ public class Bot : MonoBehaviour
     }
 
     private float delay;
-    private bool isStarting;
+    private bool isStarted;
 
     /// <summary>
     /// After the random start delay the bot drives to a random point at height 295; map 1 uses a
@@ -393,15 +393,15 @@ public class Bot : MonoBehaviour
 
         delay = UnityEngine.Random.Range(7, 10f);
         yield return new WaitForSeconds(delay);
-        isStarting = true;
+        isStarted = true;
     }
 
     private bool isVisible;
     private UnityEngine.AI.NavMeshAgent agent;
     private float dx;
-    private Transform _targetEnemy;
+    private Transform targetEnemy;
     private Vector3 target;
     private int idCurBot;
-    private bool isChecked;
-    private bool isPlayer;
+    private bool isTargetArmy;
+    private bool isTargetPlayer;
 }

@@ -155,9 +155,9 @@ public class JobTests
         Do("wait 3");
         Assert.InRange(Number("Enemy1.NavMeshAgent.destination.z"), -2000, -1500);
         Assert.InRange(Number("Ally2.NavMeshAgent.destination.z"), -2000, -1500);
-        Assert.Equal("False", Show("Enemy1.Bot.isStarting"));
+        Assert.Equal("False", Show("Enemy1.Bot.isStarted"));
         Do("wait 10");
-        Assert.Equal("True", Show("Enemy1.Bot.isStarting"));
+        Assert.Equal("True", Show("Enemy1.Bot.isStarted"));
     }
 
     [Fact]
