@@ -398,9 +398,7 @@ public class Bot : MonoBehaviour
 
     private bool isVisible;
     private UnityEngine.AI.NavMeshAgent agent;
-    private float dx;
     private Transform targetEnemy;
-    private Vector3 target;
     private int idCurBot;
     private bool isTargetArmy;
     private bool isTargetPlayer;

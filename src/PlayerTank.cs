@@ -15,7 +15,6 @@ public class PlayerTank : MonoBehaviour
     public float turnSpeed;
     public float speed;
     public bool isMoving;
-    private float speedRotate;
     public float delayShoot;
     public Transform shellPoint;
     public Transform pointMuzzle;

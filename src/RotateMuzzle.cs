@@ -3,7 +3,6 @@ using UnityEngine;
 public class RotateMuzzle : MonoBehaviour
 {
     public Transform muzzle;
-    private Vector3 target;
   
     void Update()
     {
