@@ -32,9 +32,8 @@ public class RotateAround : MonoBehaviour
         rotY = Mathf.Clamp01(rotY / clampRY) * clampRY;
         Quaternion camQuaternion = Quaternion.Euler(rotY, rotX, 0f);
         transform.rotation = Quaternion.Slerp(transform.rotation, camQuaternion,Time.deltaTime * tankRotSpeed*2);
-        Vector3 fw = transform.forward;
         // The camera sits distance units behind point along its view direction, 1 unit up.
-        transform.position = Vector3.Lerp(transform.position, point.position - fw * distance + Vector3.up,Time.deltaTime*2*tankRotSpeed);
+        transform.position = Vector3.Lerp(transform.position, point.position - transform.forward * distance + Vector3.up,Time.deltaTime*2*tankRotSpeed);
         Quaternion tankQuaternion = Quaternion.Euler(0,rotX , 0);
         // The tank yaws to match rotX, but more slowly than the camera turns.
         tank.rotation  = Quaternion.Slerp(tank.rotation, tankQuaternion,Time.deltaTime);
